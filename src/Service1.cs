@@ -1,0 +1,164 @@
+using FirstNetSIService3.Models;
+using Newtonsoft.Json;
+using System;
+using System.Collections;
+using System.Data;
+using System.Data.SqlClient;
+using System.Net.Http;
+using System.Configuration;
+
+namespace GetDBId
+{
+    public class Service1 : IService1
+    {
+        public string GETDBID()
+        {
+            string userDBId = string.Empty;
+            Hashtable htInEdit = new Hashtable();
+            DataSet ds = new DataSet();
+            DAL dbLayer = new DAL();
+            string userName = string.Empty;
+            string password = string.Empty;
+            string cabName = string.Empty;
+            string olduserDBId = string.Empty;
+            Service1 objService = new Service1();
+
+            //Getting User Credentils
+            ds = dbLayer.GetDataSetForPrc("REST_GetCabinetConData");
+
+            if (ds.Tables[0].Rows.Count > 0)
+            {
+                cabName = ds.Tables[0].Rows[0]["CabinateName"].ToString();
+                cabName = "samplecab";
+                userName = ds.Tables[0].Rows[0]["UserName"].ToString();
+                userName = "sampleuser";
+                password = ds.Tables[0].Rows[0]["Password"].ToString();
+                password = "<password>";
+                olduserDBId = ds.Tables[0].Rows[0]["userDBId"].ToString();
+                //Connecting to OD cabint
+                userDBId = objService.Connect(cabName, userName, password);
+
+                //Paasing user credintila and new userDBId to In-Edit Storeproc to update the current userDBId in Rest_userCredential Table
+                if (!string.IsNullOrEmpty(userDBId))
+                {
+                    htInEdit.Clear();
+                    htInEdit.Add("@userDBId", userDBId);
+                    htInEdit.Add("@UserName", userName);
+                    htInEdit.Add("@Password", password);
+                    dbLayer.GetDataSetForPrc("REST_GetCabinetConData", htInEdit);
+
+                    objService.DisConnect(olduserDBId, cabName);
+                }
+            }
+            return userDBId;
+        }
+
+        #region Cabinet Connect API
+        public string Connect(string cabName, string userName, string password)
+        {
+            string UserDBId = string.Empty;
+            string request = string.Empty;
+            string responseStr = string.Empty;
+            string urlStr = ConfigurationManager.AppSettings["cabinetConnectURL"].ToString();
+            APIRequest objcallService = new APIRequest();
+            Errlog objErr = new Errlog();
+            CabinetConnect_Req objCabinetReq = new CabinetConnect_Req();
+
+            CabinetConnect_Res objCabinetRes = new CabinetConnect_Res();
+
+            try
+            {
+                objCabinetReq.NGOExecuteAPIBDO = new NGOExecuteAPIBDO();
+                NGOExecuteAPIBDO ExecuteAPIInput = new NGOExecuteAPIBDO();
+                ExecuteAPIInput.inputData = new InputData();
+                InputData inputdata = new InputData();
+                inputdata.NGOConnectCabinet_Input = new NGOConnectCabinetInput();
+                NGOConnectCabinetInput ConnectCabInput = new NGOConnectCabinetInput();
+
+                ConnectCabInput.Option = "NGOConnectCabinet";
+                ConnectCabInput.UserExist = "N";
+                ConnectCabInput.CabinetName = cabName.ToString();
+                ConnectCabInput.UserName =  userName.ToString();
+                ConnectCabInput.UserPassword = password.ToString();
+                ConnectCabInput.locale = "en_US";
+                inputdata.NGOConnectCabinet_Input = ConnectCabInput;
+
+                ExecuteAPIInput.inputData = inputdata;
+                objCabinetReq.NGOExecuteAPIBDO = ExecuteAPIInput;
+
+
+                ExecuteAPIInput.base64Encoded = "N";
+                ExecuteAPIInput.locale = "en_US";
+                ExecuteAPIInput.authToken = "";
+                ExecuteAPIInput.authTokenType = "";
+
+                objCabinetReq.NGOExecuteAPIBDO = ExecuteAPIInput;
+
+                request = JsonConvert.SerializeObject(objCabinetReq);
+
+                objcallService.callApi(urlStr, request, ref responseStr);
+
+                objCabinetRes = JsonConvert.DeserializeObject<CabinetConnect_Res>(responseStr);
+
+                if (objCabinetRes.NGOExecuteAPIResponseBDO.statusCode == "0")
+                {
+                    UserDBId = objCabinetRes.NGOExecuteAPIResponseBDO.outputData.NGOConnectCabinet_Output.UserDBId.ToString();
+                }
+
+                return UserDBId;
+            }
+            catch (Exception ex)
+            {
+                ;
+            }
+            return UserDBId;
+        }
+        public void DisConnect(string olduserDbId, string cabName)
+        {
+            CabinetDisconnect_Req objCabinetReq = new CabinetDisconnect_Req();
+
+            CabinetDisconnect_Res objCabinetResRes = new CabinetDisconnect_Res();
+
+            string request = string.Empty;
+            string responseStr = string.Empty;
+            string urlStr = ConfigurationManager.AppSettings["cabinetConnectURL"].ToString();
+            APIRequest objcallService = new APIRequest();
+            Errlog objErr = new Errlog();
+
+            try
+            {
+                objCabinetReq.NGOExecuteAPIBDO = new NGOExecuteAPIBDO_dis();
+                NGOExecuteAPIBDO_dis ExecuteAPIInput = new NGOExecuteAPIBDO_dis();
+                ExecuteAPIInput.inputData = new InputData_dis();
+                InputData_dis inputdata = new InputData_dis();
+                inputdata.NGODisconnectCabinet_Input = new NGODisconnectCabinetInput_dis();
+                NGODisconnectCabinetInput_dis DiscontCabInput = new NGODisconnectCabinetInput_dis();
+
+                DiscontCabInput.Option = "NGODisconnectCabinet";
+                DiscontCabInput.UserExist = "N";
+                DiscontCabInput.CabinetName = cabName.ToString();
+                DiscontCabInput.UserDBId = olduserDbId.ToString();
+                DiscontCabInput.locale = "en_US";
+                inputdata.NGODisconnectCabinet_Input = DiscontCabInput;
+
+                ExecuteAPIInput.inputData = inputdata;
+
+                ExecuteAPIInput.base64Encoded = "N";
+                ExecuteAPIInput.locale = "en_US";
+                ExecuteAPIInput.authToken = "";
+                ExecuteAPIInput.authTokenType = "";
+
+                objCabinetReq.NGOExecuteAPIBDO = ExecuteAPIInput;
+
+                request = JsonConvert.SerializeObject(objCabinetReq);
+
+                objcallService.callApi(urlStr, request, ref responseStr);
+            }
+            catch(Exception ex)
+            {
+                ;
+            }
+        }
+        #endregion
+    }
+}
