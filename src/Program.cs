@@ -1,10 +1,25 @@
 using System;
 using System.Text;
 using System.Net.Http;
+using System.Configuration;
+using System.ServiceModel.Web;
+using System.Threading;
 using Newtonsoft.Json;
 
 namespace GetDBId
 {
+    internal class Program
+    {
+        static void Main()
+        {
+            string address = ConfigurationManager.AppSettings["serviceURL"];
+            WebServiceHost host = new WebServiceHost(typeof(Service1), new Uri(address));
+            host.Open();
+            Console.WriteLine("GetDBId service listening on " + address);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+
     internal class APIRequest
     {
         /// <summary>

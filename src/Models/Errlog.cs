@@ -1,0 +1,6 @@
+namespace FirstNetSIService3.Models
+{
+    public class Errlog
+    {
+    }
+}
