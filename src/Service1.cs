@@ -29,11 +29,8 @@ namespace GetDBId
             if (ds.Tables[0].Rows.Count > 0)
             {
                 cabName = ds.Tables[0].Rows[0]["CabinateName"].ToString();
-                cabName = "samplecab";
                 userName = ds.Tables[0].Rows[0]["UserName"].ToString();
-                userName = "sampleuser";
                 password = ds.Tables[0].Rows[0]["Password"].ToString();
-                password = "<password>";
                 olduserDBId = ds.Tables[0].Rows[0]["userDBId"].ToString();
                 //Connecting to OD cabint
                 userDBId = objService.Connect(cabName, userName, password);
