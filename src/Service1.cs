@@ -93,7 +93,11 @@ namespace GetDBId
 
                 request = JsonConvert.SerializeObject(objCabinetReq);
 
-                objcallService.callApi(urlStr, request, ref responseStr);
+                if (!objcallService.callApi(urlStr, request, ref responseStr))
+                {
+                    objErr.WriteLog("Connect: " + responseStr);
+                    return UserDBId;
+                }
 
                 objCabinetRes = JsonConvert.DeserializeObject<CabinetConnect_Res>(responseStr);
 
@@ -106,7 +110,7 @@ namespace GetDBId
             }
             catch (Exception ex)
             {
-                ;
+                objErr.WriteLog("Connect: " + ex);
             }
             return UserDBId;
         }
@@ -149,7 +153,10 @@ namespace GetDBId
 
                 request = JsonConvert.SerializeObject(objCabinetReq);
 
-                objcallService.callApi(urlStr, request, ref responseStr);
+                if (!objcallService.callApi(urlStr, request, ref responseStr))
+                {
+                    objErr.WriteLog("DisConnect: " + responseStr);
+                }
             }
             catch(Exception ex)
             {
