@@ -39,8 +39,7 @@ namespace GetDBId
                     // The blocking .Result calls wait for the reply. An HTTP error status does not
                     // throw here, so a 4xx or 5xx reply body is still returned with success true.
                     var result = httpclient.PostAsync(url, data).Result;
-                    var res = result.Content.ReadAsStringAsync().Result;
-                    response = res;
+                    response = result.Content.ReadAsStringAsync().Result;
                 }
                 success = true;
             }

@@ -38,7 +38,6 @@ namespace GetDBId
                 //Paasing user credintila and new userDBId to In-Edit Storeproc to update the current userDBId in Rest_userCredential Table
                 if (!string.IsNullOrEmpty(userDBId))
                 {
-                    htInEdit.Clear();
                     htInEdit.Add("@userDBId", userDBId);
                     htInEdit.Add("@UserName", userName);
                     htInEdit.Add("@Password", password);
@@ -65,11 +64,8 @@ namespace GetDBId
 
             try
             {
-                objCabinetReq.NGOExecuteAPIBDO = new NGOExecuteAPIBDO();
                 NGOExecuteAPIBDO ExecuteAPIInput = new NGOExecuteAPIBDO();
-                ExecuteAPIInput.inputData = new InputData();
                 InputData inputdata = new InputData();
-                inputdata.NGOConnectCabinet_Input = new NGOConnectCabinetInput();
                 NGOConnectCabinetInput ConnectCabInput = new NGOConnectCabinetInput();
 
                 ConnectCabInput.Option = "NGOConnectCabinet";
@@ -81,8 +77,6 @@ namespace GetDBId
                 inputdata.NGOConnectCabinet_Input = ConnectCabInput;
 
                 ExecuteAPIInput.inputData = inputdata;
-                objCabinetReq.NGOExecuteAPIBDO = ExecuteAPIInput;
-
 
                 ExecuteAPIInput.base64Encoded = "N";
                 ExecuteAPIInput.locale = "en_US";
@@ -118,8 +112,6 @@ namespace GetDBId
         {
             CabinetDisconnect_Req objCabinetReq = new CabinetDisconnect_Req();
 
-            CabinetDisconnect_Res objCabinetResRes = new CabinetDisconnect_Res();
-
             string request = string.Empty;
             string responseStr = string.Empty;
             string urlStr = ConfigurationManager.AppSettings["cabinetConnectURL"].ToString();
@@ -128,11 +120,8 @@ namespace GetDBId
 
             try
             {
-                objCabinetReq.NGOExecuteAPIBDO = new NGOExecuteAPIBDO_dis();
                 NGOExecuteAPIBDO_dis ExecuteAPIInput = new NGOExecuteAPIBDO_dis();
-                ExecuteAPIInput.inputData = new InputData_dis();
                 InputData_dis inputdata = new InputData_dis();
-                inputdata.NGODisconnectCabinet_Input = new NGODisconnectCabinetInput_dis();
                 NGODisconnectCabinetInput_dis DiscontCabInput = new NGODisconnectCabinetInput_dis();
 
                 DiscontCabInput.Option = "NGODisconnectCabinet";
