@@ -108,7 +108,7 @@ namespace GetDBId
             }
             return UserDBId;
         }
-        public void DisConnect(string olduserDbId, string cabName)
+        public void DisConnect(string olduserDBId, string cabName)
         {
             CabinetDisconnect_Req objCabinetReq = new CabinetDisconnect_Req();
 
@@ -122,14 +122,14 @@ namespace GetDBId
             {
                 NGOExecuteAPIBDO_dis ExecuteAPIInput = new NGOExecuteAPIBDO_dis();
                 InputData_dis inputdata = new InputData_dis();
-                NGODisconnectCabinetInput_dis DiscontCabInput = new NGODisconnectCabinetInput_dis();
+                NGODisconnectCabinetInput_dis DisconnectCabInput = new NGODisconnectCabinetInput_dis();
 
-                DiscontCabInput.Option = "NGODisconnectCabinet";
-                DiscontCabInput.UserExist = "N";
-                DiscontCabInput.CabinetName = cabName.ToString();
-                DiscontCabInput.UserDBId = olduserDbId.ToString();
-                DiscontCabInput.locale = "en_US";
-                inputdata.NGODisconnectCabinet_Input = DiscontCabInput;
+                DisconnectCabInput.Option = "NGODisconnectCabinet";
+                DisconnectCabInput.UserExist = "N";
+                DisconnectCabInput.CabinetName = cabName.ToString();
+                DisconnectCabInput.UserDBId = olduserDBId.ToString();
+                DisconnectCabInput.locale = "en_US";
+                inputdata.NGODisconnectCabinet_Input = DisconnectCabInput;
 
                 ExecuteAPIInput.inputData = inputdata;
 
